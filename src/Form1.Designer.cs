@@ -24,6 +24,7 @@ namespace Synesthesia_Editor
             this.ClientSize = new System.Drawing.Size(898, 288);
             this.Name = "Form1";
             this.Text = "Colored Music - Synesthesias Editor";
+            this.ResizeEnd += new System.EventHandler(this.Form1_ResizeEnd);
             this.ResumeLayout(false);
         }
     }
