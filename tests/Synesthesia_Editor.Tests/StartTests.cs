@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
@@ -18,6 +19,9 @@ namespace Synesthesia_Editor.Tests
                 Assert.Same(form, form.PianoKeyboard.Parent);
                 Assert.Same(form, form.HueColorSlider.Parent);
                 Assert.Equal(DockStyle.Bottom, form.HueColorSlider.Dock);
+                Assert.Equal(whites.Last().Location.X + whites.Last().Size.Width + 16, form.Width);
+                form.Width += 300;
+                Ui.Raise(form, "OnResizeEnd", EventArgs.Empty);
                 Assert.Equal(whites.Last().Location.X + whites.Last().Size.Width + 16, form.Width);
             }
         }

@@ -15,11 +15,11 @@ namespace Synesthesia_Editor.Tests
     /// </summary>
     static class Ui
     {
-        public static void Click(Control control, MouseButtons button)
-        {
-            typeof(Control).GetMethod("OnMouseClick", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(control, new object[] { new MouseEventArgs(button, 1, 2, 2, 0) });
-        }
+        public static void Click(Control control, MouseButtons button) =>
+            Raise(control, "OnMouseClick", new MouseEventArgs(button, 1, 2, 2, 0));
+
+        public static void Raise(Control control, string method, EventArgs e) =>
+            control.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { e });
 
         /// <summary>
         /// Right-clicks the key and clicks the item of its menu, answering each modal dialog that
