@@ -38,11 +38,11 @@ namespace Synesthesia_Editor.Tests
             {
                 timer.Tick += (s, e) =>
                 {
-                    var dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible && !answered.Contains(f));
+                    var dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
                     // A few ticks let a file dialog finish reading its folder first.
                     if (dialog == null || ++ticks < 3)
                         return;
-                    if (answered.Count < answers.Length)
+                    if (!answered.Contains(dialog) && answered.Count < answers.Length)
                     {
                         answered.Add(dialog);
                         ticks = 0;
