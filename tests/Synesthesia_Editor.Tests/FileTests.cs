@@ -12,8 +12,8 @@ namespace Synesthesia_Editor.Tests
 
         public void Dispose() => Directory.Delete(folder, true);
 
-        static string Rows(string first, string rest = "-1") =>
-            "[\n[" + first + ",-1,],\n" + string.Concat(Enumerable.Repeat("[-1,-1,-1,-1,-1,-1,-1,],\n", 7)) + "[" + rest + ",],\n]\n";
+        static string Rows(string first) =>
+            "[\n[" + first + ",-1,],\n" + string.Concat(Enumerable.Repeat("[-1,-1,-1,-1,-1,-1,-1,],\n", 7)) + "[-1,],\n]\n";
 
         [Fact]
         public void SaveWritesTheWhiteKeysHuesScaledToMaxValue()
@@ -46,7 +46,7 @@ namespace Synesthesia_Editor.Tests
                 whites[1].Color = Color.Red;
                 var file = Path.Combine(folder, "in.txt");
                 File.WriteAllText(file, "# hues\n\n[[80, -1],\n[40]]\nMaxValue = 240\n");
-                Assert.Empty(Ui.Menu(whites[0], "Import Synesthesia...", Ui.Enter(file, "Open")).Skip(1));
+                Ui.Menu(whites[0], "Import Synesthesia...", Ui.Enter(file, "Open"));
                 Assert.Equal(120, whites[0].Color.GetHue(), 0);
                 Assert.Equal(Color.White, whites[1].Color);
                 Assert.Equal(60, whites[2].Color.GetHue(), 0);

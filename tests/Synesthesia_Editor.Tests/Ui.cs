@@ -23,8 +23,8 @@ namespace Synesthesia_Editor.Tests
 
         /// <summary>
         /// Right-clicks the key and clicks the item of its menu, answering each modal dialog that
-        /// opens with the next of answers. A dialog left open for ten seconds is closed. Returns
-        /// the dialogs answered.
+        /// opens with the next of answers. A dialog left open for ten seconds, unanswered or
+        /// still open after its answer, is closed and fails the test. Returns the dialogs answered.
         /// </summary>
         public static List<Form> Menu(PianoKeyboard.PianoKey key, string item, params Action<Form>[] answers)
         {
@@ -57,7 +57,10 @@ namespace Synesthesia_Editor.Tests
                         }
                     }
                     else if (ticks > 100)
+                    {
+                        failure = failure ?? new InvalidOperationException("Dialog left open: " + dialog.Text);
                         dialog.Close();
+                    }
                 };
                 timer.Start();
                 menu.Items.Cast<ToolStripItem>().Single(i => i.Text == item).PerformClick();
