@@ -106,7 +106,7 @@ namespace Synesthesia_Editor
                 {
                     StringBuilder colors = new StringBuilder();
 
-                    using (FileStream stream = new FileStream(dialog.FileName, FileMode.Open))
+                    using (FileStream stream = new FileStream(dialog.FileName, FileMode.Open, FileAccess.Read))
                     {
                         using (StreamReader reader = new StreamReader(stream))
                         {

@@ -46,7 +46,9 @@ namespace Synesthesia_Editor.Tests
                 whites[1].Color = Color.Red;
                 var file = Path.Combine(folder, "in.txt");
                 File.WriteAllText(file, "# hues\n\n[[80, -1],\n[40]]\nMaxValue = 240\n");
-                Ui.Menu(whites[0], "Import Synesthesia...", Ui.Enter(file, "Open"));
+                // Another reader holds the file open, sharing it for reading only.
+                using (File.OpenRead(file))
+                    Ui.Menu(whites[0], "Import Synesthesia...", Ui.Enter(file, "Open"));
                 Assert.Equal(120, whites[0].Color.GetHue(), 0);
                 Assert.Equal(Color.White, whites[1].Color);
                 Assert.Equal(60, whites[2].Color.GetHue(), 0);
