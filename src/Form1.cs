@@ -32,7 +32,7 @@ namespace Synesthesia_Editor
             pianoKeyboard.BringToFront();
         }
 
-        void test()
+        void initKeyboard()
         {
             SetNewKeyboard(PianoKeyboard.KeyboardType.Full88Keys);
         }
@@ -52,17 +52,17 @@ namespace Synesthesia_Editor
         {
             var color=new HslColor(hueColorSlider.Value,1.0,0.5).ToRgbColor();
             // FindIndex gives -1 when no key is selected, and then the slider recolours nothing.
-            int tid = this.PianoKeyboard.Keys.ToList().FindIndex(k => k.Selected);
-            if(tid>=0)
+            int selectedIndex = this.PianoKeyboard.Keys.ToList().FindIndex(k => k.Selected);
+            if(selectedIndex>=0)
             {
-                PianoKeyboard.Keys[tid].Color = color;
+                PianoKeyboard.Keys[selectedIndex].Color = color;
             }
         }
 
         public Form1()
         {
             init();
-            test();
+            initKeyboard();
             OnResizeEnd(new EventArgs());
         }
 
