@@ -180,16 +180,14 @@ namespace Synesthesia_Editor
         /// </summary>
         public void SaveSynesthesia()
         {
-            string s1="#Sound-color synesthesia";
-            string s2= "#See below Hue values for white keys starting from the lowest octave to the highest (1-9).";
             SaveFileDialog dialog = new SaveFileDialog();
             dialog.Filter = "Text|*.txt";
             dialog.CheckPathExists = true;
             if (dialog.ShowDialog() == DialogResult.OK)
             {
                 StringBuilder builder = new StringBuilder();
-                builder.AppendLine(s1);
-                builder.AppendLine(s2);
+                builder.AppendLine("#Sound-color synesthesia");
+                builder.AppendLine("#See below Hue values for white keys starting from the lowest octave to the highest (1-9).");
                 string newMaxStr = Microsoft.VisualBasic.Interaction.InputBox("Let's rescale hue values of notes.\r\nEnter desired MAX integer value for hue:", "Saving properties", "360",-1,-1);
                 int newMax = 360;
                 uint newMaxUInt = (uint)newMax;
@@ -252,7 +250,7 @@ namespace Synesthesia_Editor
                     // A black key is centred on the edge after the preceding white key. With
                     // 16-pixel whites the first black key starts at X=8 and is 14 wide (0.9·16
                     // truncated). BringToFront keeps it drawn over the whites.
-                    keys[i].Location = new Point((int)(((double)whiteCounter - 0.5) * whiteWidth), 0);
+                    keys[i].Location = new Point((int)((whiteCounter - 0.5) * whiteWidth), 0);
                     keys[i].Size = new Size((int)(0.9 * whiteWidth), (int)(0.75 * client.Height));
                     keys[i].BringToFront();
                 }
@@ -401,8 +399,7 @@ namespace Synesthesia_Editor
                         var form = (this.Parent.Parent as Form1);
                         if (this.Color != this.DefaultColor)
                         {
-                            var val = this.Color.GetHue();
-                            form.HueColorSlider.Value=val;
+                            form.HueColorSlider.Value=this.Color.GetHue();
                         }
                         else this.Color = new HslColor(form.HueColorSlider.Value, 1.0, 0.5);
                     }
@@ -424,9 +421,9 @@ namespace Synesthesia_Editor
                 // -1 stands for the default colour. Cancel (an empty string) or a non-integer
                 // leaves n at the prefilled value, so nothing changes. A negative entry resets the
                 // key.
-                int flag = (Color == DefaultColor ? -1 :(int)Color.GetHue());
-                string val = Microsoft.VisualBasic.Interaction.InputBox("Enter a new integer value for hue (0-360):", "Note's color properties", Convert.ToString(flag), -1, -1);
-                int n = flag;
+                int currentHue = (Color == DefaultColor ? -1 :(int)Color.GetHue());
+                string val = Microsoft.VisualBasic.Interaction.InputBox("Enter a new integer value for hue (0-360):", "Note's color properties", Convert.ToString(currentHue), -1, -1);
+                int n = currentHue;
                 try
                 {
                     n = Convert.ToInt32(val);
@@ -435,7 +432,7 @@ namespace Synesthesia_Editor
                 { }
                 finally
                 {
-                    if (n != flag)
+                    if (n != currentHue)
                     {
                         if (n >= 0)
                         {
